@@ -1,0 +1,78 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+
+namespace TelviLor.TMMi.Comm
+{
+    public class ValueUtil
+    {
+        /// <summary>
+        /// Parses the content as a JSON object and reads the token at a JSONPath such as "data.id".
+        /// A missing token gives null, and the ToString call then throws a NullReferenceException.
+        /// </summary>
+        public static string GetValue(string content, string jsonPath)
+        {
+            JObject jo = JObject.Parse(content);            
+            return ((string)jo.SelectToken(jsonPath)).ToString();
+        }
+        /// <summary>
+        /// 根据时时分秒的字符串 获取TimeSpan
+        /// </summary>
+        /// <param name="content"></param>
+        /// <returns></returns>
+        public static TimeSpan GetTimeSpan(string content)
+        {
+            try
+            {
+                dynamic name = JsonConvert.DeserializeObject(content);
+                var hour = name.h == null ? 0 : Convert.ToInt32(name.h);
+                var minute= name.m == null ? 0 : Convert.ToInt32(name.m);
+                var second= name.s == null ? 0 : Convert.ToInt32(name.s);
+                return new TimeSpan(hour, minute, second);
+            }
+            catch (Exception)
+            {
+                return new TimeSpan(0, 10, 0);
+            }
+            
+        }
+        /// <summary>
+        /// Replaces each €...€ placeholder in a case. "€3.data.id€" becomes the value at data.id in
+        /// the stored result of case 3. "€$.random.int€" becomes a random non-negative int.
+        /// </summary>
+        public static string RegexResut(string casecontent,Dictionary<int,string> caseresult)
+        {
+            Regex r = new Regex("€.*?€");
+            MatchCollection mc = r.Matches(casecontent);
+            foreach (Match mh in mc)
+            {
+                string content = mh.Value;
+                string[] texts = content.Replace("€", "").Split('.');                
+                if (texts[0]!="$") {
+                    int casenum = int.Parse(texts[0]);
+                    // Removes the "N." case-number prefix so that only the JSON path is left.
+                    string valuepath = content.Replace("€", "").Replace(casenum + ".", "");
+                    string value = (string)JObject.Parse(caseresult[casenum]).SelectToken(valuepath);
+                   casecontent = casecontent.Replace(content,value .ToString());
+                }
+                else {
+                    //获取随机数
+                    if (texts[1] == "random") {
+                        // Seeded from the current millisecond (0 to 999), so random values created
+                        // within the same millisecond come out the same.
+                        Random r2 = new Random(unchecked((int)DateTime.Now.Millisecond));
+                        if (texts[2] == "int") {
+                            casecontent=casecontent.Replace(content,r2.Next().ToString());
+                        }
+                    }
+                    // Replaces any $ placeholder still left, including one that was not a random
+                    // int.
+                    casecontent = casecontent.Replace(content,"code9990");
+                }
+            }          
+            return casecontent;
+        }
+    }
+}
