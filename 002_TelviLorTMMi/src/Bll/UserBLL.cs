@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TelviLor.TMMi.Dal;
-using TelviLor.TMMi.Dto;
 using TelviLor.TMMi.Model;
 using log4net;
 

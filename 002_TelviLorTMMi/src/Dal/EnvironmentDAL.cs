@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using TelviLor.TMMi.Model;
+using Environment = TelviLor.TMMi.Model.Environment;
 
 namespace TelviLor.TMMi.Dal
 {
