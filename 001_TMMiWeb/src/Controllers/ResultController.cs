@@ -21,7 +21,7 @@ namespace TMMi.Web.Controllers
             ViewData["classukid"] = "";
             if (!string.IsNullOrEmpty(Request.Query["casesukid"]))
             {
-                ViewData["classukid"] = "&classid="+Request.Query["casesukid"];
+                ViewData["classukid"] = "&casesukid="+Request.Query["casesukid"];
             }
 
             return View(list);
