@@ -19,7 +19,7 @@ namespace TelviLor.TMMi.Dal
 	        {
 	            using (IDbConnection conn = DBHelper.CreateConnection())
 	            {
-	                string sql = "insert into header(caseukid,key,value) values(@caseukid,@key,@value)";
+	                string sql = "insert into header(caseukid,`key`,value) values(@caseukid,@key,@value)";
 				log.Debug(sql);
 	                return conn.Execute(sql, model);
 	            }
@@ -28,7 +28,7 @@ namespace TelviLor.TMMi.Dal
 	        {
 	            using (IDbConnection conn = DBHelper.CreateConnection())
 	            {
-	                string sql = "select  caseukid,key,value,headerukid,caseukid,key,value from header  where headerukid=@HeaderUkid";
+	                string sql = "select  caseukid,`key`,value,headerukid,caseukid,`key`,value from header  where headerukid=@HeaderUkid";
 				log.Debug(sql);
 	                // Returns null when no header has that id.
 	                return conn.Query<Header>(sql, new { HeaderUkid=headerukid }).FirstOrDefault();
@@ -38,7 +38,7 @@ namespace TelviLor.TMMi.Dal
 	        {
 	            using (IDbConnection conn = DBHelper.CreateConnection())
 	            {
-	                string sql = "update  header set CaseUkid = @CaseUkid,Key = @Key,Value = @Value where HeaderUkid=@HeaderUkid";
+	                string sql = "update  header set CaseUkid = @CaseUkid,`Key` = @Key,Value = @Value where HeaderUkid=@HeaderUkid";
 				log.Debug(sql);
 	                return conn.Execute(sql, model);
 	            }
@@ -49,7 +49,7 @@ namespace TelviLor.TMMi.Dal
 	            {
 	                // Offset is indexpage * pagesize, so indexpage is zero-based: page 2 of size
 	                // 10 skips 20 rows. The second query returns the total row count.
-	                string sql = "select  headerukid,caseukid,key,value from header order by HeaderUkid limit " + indexpage * pagesize + " , " + pagesize + "  ;select count(*) pagecount from header";
+	                string sql = "select  headerukid,caseukid,`key`,value from header order by HeaderUkid limit " + indexpage * pagesize + " , " + pagesize + "  ;select count(*) pagecount from header";
 	                SqlMapper.GridReader reader = conn.QueryMultiple(sql, null);
 	                List<Header> data = reader.Read<Header>().ToList();
 	                // pagecount holds the total number of rows, not the number of pages; zero when

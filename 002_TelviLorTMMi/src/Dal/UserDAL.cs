@@ -75,7 +75,7 @@ namespace TelviLor.TMMi.Dal
             using (IDbConnection conn = DBHelper.CreateConnection())
             {
                 var sql =
-                    $"delete FROM tmmi.user where userid<>0;";
+                    $"delete FROM user where userid<>0;";
                 log.Debug(sql);
                 return conn.ExecuteScalar(sql);
             }
