@@ -43,7 +43,7 @@ namespace TelviLor.TMMi.Dal
                 // Each case's newest run is picked by matching its maximum OffsetTime from a
                 // subquery grouped per case and IndexT within the task; rows with the same
                 // OffsetTime as that maximum are also returned.
-                string sql = "SELECT caseresultukid,r.caseukid,result,consuming,r.offsettime,c.TaskUkid,c.IndexT,r.content,r.assertion,r.returnvalue,c.Name casesName,c.URL from  caseresult r,cases c where  r.CaseUkid=c.CaseUkid and r.OffsetTime in(SELECT MAX(r.OffsetTime) from caseresult r,cases c where r.CaseUkid = c.CaseUkid and c.TaskUkid = @TaskUkid GROUP BY c.CaseUkid,c.IndexT)";
+                string sql = "SELECT caseresultukid,r.caseukid,result,consuming,r.offsettime,c.TaskUkid,c.IndexT,r.content,r.assertion,r.returnvalue,c.Name casesName,c.URL from  caseresult r,cases c where  r.CaseUkid=c.CaseUkid and c.TaskUkid=@TaskUkid and r.OffsetTime in(SELECT MAX(r.OffsetTime) from caseresult r,cases c where r.CaseUkid = c.CaseUkid and c.TaskUkid = @TaskUkid GROUP BY c.CaseUkid,c.IndexT)";
                 log.Debug(sql);
                 return conn.Query<CaseResult>(sql, new { TaskUkid = taskukid }).ToList();
             }
