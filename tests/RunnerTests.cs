@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using TelviLor.TMMi;
 using TelviLor.TMMi.Bll;
 using TelviLor.TMMi.Comm;
 using TelviLor.TMMi.Model;
@@ -76,6 +77,24 @@ namespace TMMi.Tests
                 Assert.Equal("失败", o.Assertion);
                 Assert.Equal("失败", o.ReturnValue);
             });
+        }
+
+        [Fact]
+        public void CaseHeadersAreSentWithEachRun()
+        {
+            var name = App.Unique("headers");
+            var task = App.NewTask(name, "{\"s\":1}", new DateTime(2020, 1, 1));
+            App.NewCase(task, 0, name, "", "", "{\"code\":\"200\"}", true);
+            var url = "http://localhost:5006/api/test/" + name;
+            var cases = new[] { App.NewCase(task, 1, url, "{}", "code=200", "code", false), App.NewCase(task, 2, url, "{}", "code=200", "code", false) };
+            var taskCase = new TaskBLL().GetTaskCase(long.Parse(task));
+            taskCase.Cases.ForEach(o => o.Headers = new List<Header> { new Header { Key = "Content-Type", Value = "application/json" }, new Header { Key = "Authorization", Value = "Basic " + o.IndexT } });
+
+            var action = new HttpAction { TaskCase = taskCase };
+            action.Run();
+            App.WaitFor(() => Results(task).Count(o => cases.Contains(o.CaseUkid)) >= 4, 20);
+            action.Stop();
+            Assert.All(Results(task).Where(o => cases.Contains(o.CaseUkid)), o => Assert.True(o.Result, o.Content));
         }
 
         [Fact]

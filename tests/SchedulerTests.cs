@@ -10,6 +10,23 @@ namespace TMMi.Tests
         private static readonly TimeSpan interval = TimeSpan.FromMilliseconds(100);
 
         /// <summary>
+        /// Runs each action once, at once, on the caller's thread.
+        /// </summary>
+        private class ImmediateScheduler : IScheduler
+        {
+            public DateTimeOffset Now => DateTimeOffset.Now;
+            public DateTimeOffset NextTime => Now;
+            public IDisposable Schedule(TimeSpan delay, Action<IScheduler> action)
+            {
+                action(this);
+                return null;
+            }
+            public void Clear()
+            {
+            }
+        }
+
+        /// <summary>
         /// Waits past a few intervals and asserts that the count didn't move.
         /// </summary>
         private static void AssertStopped(Func<int> count)
@@ -57,6 +74,23 @@ namespace TMMi.Tests
             });
             App.WaitFor(() => count >= 3, 5);
             scheduler.Clear();
+        }
+
+        [Fact]
+        public void ExceptionsGoToTheHandlerOrReachTheSchedulerUnchanged()
+        {
+            Assert.Throws<InvalidOperationException>(() => new ImmediateScheduler().Schedule(interval, () => throw new InvalidOperationException("once")));
+
+            var caught = 0;
+            string message = null;
+            var handle = new TMMiScheduler().SchedulePeriodic(interval, () => throw new InvalidOperationException("periodic"), ex =>
+            {
+                message = ex.Message;
+                caught++;
+            });
+            App.WaitFor(() => caught >= 2, 5);
+            handle.Dispose();
+            Assert.Equal("periodic", message);
         }
 
         [Fact]

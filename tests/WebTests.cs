@@ -113,6 +113,10 @@ namespace TMMi.Tests
             Assert.Contains("first" + name, page);
             Assert.DoesNotContain("second" + name, page);
             Assert.Contains("?p=1&amp;casesukid=" + first, page);
+            Assert.Contains("?p=1&amp;taskukid=" + task, App.Get("Result/Index?taskukid=" + task));
+            new CaseResultBLL().QueryCaseresult(1, 100, out var taskCount, long.Parse(task));
+            new CaseResultBLL().QueryCaseresult(1, 100, out var caseCount, 0, long.Parse(first));
+            Assert.Equal((2, 1), (taskCount, caseCount));
         }
     }
 }

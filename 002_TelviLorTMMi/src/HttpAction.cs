@@ -74,15 +74,9 @@ namespace TelviLor.TMMi
                     Stopwatch datetime = new Stopwatch();
                     datetime.Start();
                     string data = string.Empty;
-                    if (item.Headers != null)
-                    {
-                        foreach (var header in item.Headers)
-                        {
-                            // Added to DefaultRequestHeaders, so these headers stay on the shared
-                            // client and are sent with every later case and run.
-                            client.DefaultRequestHeaders.Add(header.Key, header.Value);
-                        }
-                    }
+                    // Each case sends its own request, so its headers are not left on the shared
+                    // client for later cases and runs.
+                    var request = new HttpRequestMessage();
                     try
                     {
                         string content = item.Content;
@@ -92,8 +86,25 @@ namespace TelviLor.TMMi
                         content = ValueUtil.RegexResut(content, new CaseResultBLL().GetResultContent(long.Parse(item.TaskUkid)));
                         if (item.RequestMethod == Method.POST)
                         {
-                            HttpContent httpContent = new StringContent(content);
-                            var result = await client.PostAsync(item.URL, httpContent);
+                            request.Content = new StringContent(content);
+                        }
+                        if (item.Headers != null)
+                        {
+                            foreach (var header in item.Headers)
+                            {
+                                // A content header such as Content-Type replaces the body's own.
+                                if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value) && request.Content != null)
+                                {
+                                    request.Content.Headers.Remove(header.Key);
+                                    request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                                }
+                            }
+                        }
+                        if (item.RequestMethod == Method.POST)
+                        {
+                            request.Method = HttpMethod.Post;
+                            request.RequestUri = new Uri(item.URL);
+                            var result = await client.SendAsync(request);
                             var datares = await result.Content.ReadAsByteArrayAsync();
                             // Gzip bodies are decompressed here and read as UTF-8. Any other body
                             // is decoded directly as UTF-8.
@@ -117,7 +128,8 @@ namespace TelviLor.TMMi
                             // Any method other than POST is sent as GET, with Content joined to
                             // the URL by '&'. The URL is therefore expected to carry a query
                             // already.
-                            data = await client.GetStringAsync(item.URL + "&" + item.Content);
+                            request.RequestUri = new Uri(item.URL + "&" + item.Content);
+                            data = await (await client.SendAsync(request)).EnsureSuccessStatusCode().Content.ReadAsStringAsync();
                         }
                         //获取断言值
                         var assertion = item.Assertion.Split('=');

@@ -23,6 +23,10 @@ namespace TMMi.Web.Controllers
             {
                 ViewData["classukid"] = "&casesukid="+Request.Query["casesukid"];
             }
+            if (!string.IsNullOrEmpty(Request.Query["taskukid"]))
+            {
+                ViewData["classukid"] += "&taskukid="+Request.Query["taskukid"];
+            }
 
             return View(list);
         }

@@ -19,7 +19,7 @@ namespace TMMi.Web.Controllers
             while (true)
             {
                 var i = Request.Body.ReadByte();
-                if (i <= 0)
+                if (i < 0)
                     break;
                 list.Add((byte)i);
             }

@@ -53,16 +53,14 @@ namespace TelviLor.TMMi.Comm
                 if (texts[0]!="$") {
                     int casenum = int.Parse(texts[0]);
                     // Removes the "N." case-number prefix so that only the JSON path is left.
-                    string valuepath = content.Replace("€", "").Replace(casenum + ".", "");
+                    string valuepath = content.Replace("€", "").Substring(texts[0].Length + 1);
                     string value = (string)JObject.Parse(caseresult[casenum]).SelectToken(valuepath);
                    casecontent = casecontent.Replace(content,value .ToString());
                 }
                 else {
                     //获取随机数
                     if (texts[1] == "random") {
-                        // Seeded from the current millisecond (0 to 999), so random values created
-                        // within the same millisecond come out the same.
-                        Random r2 = new Random(unchecked((int)DateTime.Now.Millisecond));
+                        Random r2 = new Random();
                         if (texts[2] == "int") {
                             casecontent=casecontent.Replace(content,r2.Next().ToString());
                         }

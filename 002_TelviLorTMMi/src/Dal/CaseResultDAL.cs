@@ -80,14 +80,14 @@ namespace TelviLor.TMMi.Dal
 
                 string sql = "select  caseresultukid,caseresult.caseukid,result,consuming,caseresult.offsettime,caseresult.content,caseresult.assertion,caseresult.returnvalue,cases.Name casesName,task.Name TaskName,cases.URL  from caseresult inner join cases on caseresult.caseukid=cases.CaseUkid inner join task on cases.TaskUkid=task.TaskUkid "
                     + where
-                    + " order by CaseResultUkid desc limit @Offset , @PageSize  ;select table_rows pagecount from information_schema.tables where TABLE_SCHEMA = 'telvilor.tmmi' and table_name='caseresult' order by table_rows desc;";
+                    + " order by CaseResultUkid desc limit @Offset , @PageSize  ;select count(*) pagecount from caseresult inner join cases on caseresult.caseukid=cases.CaseUkid inner join task on cases.TaskUkid=task.TaskUkid "
+                    + where + ";";
                 // The page is zero-based: Offset is indexpage * pagesize, so indexpage 2 with
                 // pagesize 20 skips 40 rows and returns rows 41 to 60.
                 var result = conn.QueryMultiple(sql, new { TaskUkid = taskukid, CaseUkid = casesukid, Offset = indexpage * pagesize, PageSize = pagesize });
                 var caseresultList = result.Read<CaseResult>().ToList();
                 // The second result set must be read after the first, because QueryMultiple
-                // returns them in order; pagecount is the table_rows value from information_schema
-                // for the caseresult table.
+                // returns them in order; pagecount is the number of results that match the filters.
                 pagecount = Convert.ToInt32(result.ReadFirstOrDefault().pagecount.ToString());
                 log.Debug(sql);
                 return caseresultList;

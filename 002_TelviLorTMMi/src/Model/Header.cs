@@ -3,8 +3,7 @@ namespace TelviLor.TMMi.Model
     public class Header
     {
         /// <summary>
-        /// Key and Value are added to the shared HttpClient's default headers before the case is
-        /// sent.
+        /// Key and Value are sent with this case's own request; a content header goes on its body.
         /// </summary>
         public int HeaderUkid { get; set; }
         public int CaseUkid { get; set; }

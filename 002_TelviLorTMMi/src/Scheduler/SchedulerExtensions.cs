@@ -27,6 +27,7 @@ namespace TelviLor.TMMi.Scheduler
 
         /// <summary>
         /// Exceptions thrown by action go to exceptionHandler instead of reaching the scheduler.
+        /// Without a handler they reach the scheduler unchanged.
         /// </summary>
         public static IDisposable Schedule(this IScheduler @this, TimeSpan delay, Action<IScheduler> action, Action<IScheduler, Exception> exceptionHandler)
         {
@@ -36,7 +37,7 @@ namespace TelviLor.TMMi.Scheduler
                 {
                     action(scheduler);
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (exceptionHandler != null)
                 {
                     exceptionHandler(scheduler, ex);
                 }
@@ -93,10 +94,14 @@ namespace TelviLor.TMMi.Scheduler
                 {
                     action(scheduler);
                 }
+                catch (Exception ex) when (exceptionHandler != null)
+                {
+                    exceptionHandler(scheduler, ex);
+                }
                 finally
                 {
-                    // Sits in finally, so the chain continues even when action throws. The
-                    // exception still goes to the scheduler.
+                    // Sits in finally, so the chain continues even when action throws. Without an
+                    // exceptionHandler, the exception goes to the scheduler.
                     disposable.Disposable = scheduler.Schedule(
                         interval,
                         ScheduleOnce
