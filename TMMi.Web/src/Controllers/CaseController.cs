@@ -19,8 +19,8 @@ namespace TMMi.Web.Controllers
         public IActionResult GetCase(long ukid)
         {
             var bll = new CasesBLL();
-            var task = bll.GetCases(ukid);
-            return Json(task);
+            var cases = bll.GetCases(ukid);
+            return Json(cases);
         }
 
 

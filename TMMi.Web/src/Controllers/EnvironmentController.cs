@@ -28,12 +28,12 @@ namespace TMMi.Web.Controllers
         public IActionResult EnvironmentStatus(long ukid)
         {
             var bll = new EnvironmentBLL();
-            var project = bll.GetEnvironment(ukid);
-            if (project.Status == 1)
-                project.Status = 0;
+            var environment = bll.GetEnvironment(ukid);
+            if (environment.Status == 1)
+                environment.Status = 0;
             else
-                project.Status = 1;
-            bll.UpdateEnvironment(project);
+                environment.Status = 1;
+            bll.UpdateEnvironment(environment);
             return Json(new
             {
                 Result = true,
@@ -43,8 +43,8 @@ namespace TMMi.Web.Controllers
         public IActionResult GetEnvironment(long environmentukid)
         {
             var bll = new EnvironmentBLL();
-            var project = bll.GetEnvironment(environmentukid);
-            return Json(project);
+            var environment = bll.GetEnvironment(environmentukid);
+            return Json(environment);
         }
 
 
@@ -52,18 +52,18 @@ namespace TMMi.Web.Controllers
         public IActionResult AddEnvironment()
         {
             var bll = new EnvironmentBLL();
-            var start = Request.Form["EnvironmentUkid"];
-            var environmentUkid= long.Parse(Request.Form["ProjctUkid"]);
+            var environmentUkid = Request.Form["EnvironmentUkid"];
+            var projectUkid= long.Parse(Request.Form["ProjctUkid"]);
             var environmentName = Request.Form["EnvironmentName"].ToString();
             var status = bool.Parse(Request.Form["Status"].ToString());
             var httpUrl = Request.Form["HttpUrl"].ToString();
-            if (start== "0")
+            if (environmentUkid== "0")
             {
                 var snow = Snowflake.Instance(0, -1);
                 bll.InsertEnvironment(new Environment()
                 {
                     Name = environmentName,
-                    ProjectUkid = environmentUkid.ToString(),
+                    ProjectUkid = projectUkid.ToString(),
                     EnvironmentUkid = snow.GetId().ToString(),
                     Status = status ? 1 : 0,
                     UserId = 0,
@@ -75,8 +75,8 @@ namespace TMMi.Web.Controllers
                 bll.UpdateEnvironment(new Environment()
                 {
                     Name = environmentName,
-                    ProjectUkid = environmentUkid.ToString(),
-                    EnvironmentUkid = start,
+                    ProjectUkid = projectUkid.ToString(),
+                    EnvironmentUkid = environmentUkid,
                     Status = status ? 1 : 0,
                     UserId = 0,
                     HttpUrl = httpUrl

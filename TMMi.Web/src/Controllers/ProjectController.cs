@@ -51,10 +51,10 @@ namespace TMMi.Web.Controllers
         public IActionResult AddProject()
         {
             var bll = new ProjectBLL();
-            var start=Request.Form["ProjctUkid"];
+            var projectUkid=Request.Form["ProjctUkid"];
             var projectName = Request.Form["ProjectName"].ToString();
             var status =bool.Parse( Request.Form["Status"].ToString());
-            if (start== "0")
+            if (projectUkid== "0")
             {
                 var snow = Snowflake.Instance(0, -1);
                 bll.InsertProject(new Project()
@@ -70,7 +70,7 @@ namespace TMMi.Web.Controllers
                 bll.UpdateProject(new Project()
                 {
                     Name = projectName,
-                    ProjectUkid = long.Parse(start).ToString(),
+                    ProjectUkid = long.Parse(projectUkid).ToString(),
                     Status = status ? 1 : 0,
                     UserId = "0"
                 });

@@ -60,7 +60,7 @@ namespace TMMi.Web.Controllers
         public IActionResult AddTask()
         {
             var bll = new TaskBLL();
-            var start = Request.Form["TaskUkid"];
+            var taskUkid = Request.Form["TaskUkid"];
             var proUkid = Request.Form["ProjctUkid"];
             var envirUkid = Request.Form["EnvironmentUkid"];
             var status = bool.Parse(Request.Form["Status"].ToString());
@@ -68,7 +68,7 @@ namespace TMMi.Web.Controllers
             var taskName = Request.Form["TaskName"].ToString();
             var offsetTime = Request.Form["OffsetTime"].ToString();
             var operation = Request.Form["Operation"].ToString();
-            if (start == "0")
+            if (taskUkid == "0")
             {
                 var snow = Snowflake.Instance(0, -1);
                 bll.InsertTask(new Task()
@@ -88,7 +88,7 @@ namespace TMMi.Web.Controllers
             {
                 bll.UpdateTask(new Task()
                 {
-                    TaskUkid = start,
+                    TaskUkid = taskUkid,
                     EnvironmentUkid = envirUkid,
                     ProjectUkid = proUkid,
                     Name = taskName,
