@@ -71,8 +71,8 @@ namespace TelviLor.TMMi
                     caseresult.CaseResultUkid = Snowflake.Instance(0, -1).GetId().ToString();
                     // Started before headers and placeholders are applied, so Consuming includes
                     // preparation and body decoding, not only the network call.
-                    Stopwatch datetime = new Stopwatch();
-                    datetime.Start();
+                    Stopwatch stopwatch = new Stopwatch();
+                    stopwatch.Start();
                     string data = string.Empty;
                     // Each case sends its own request, so its headers are not left on the shared
                     // client for later cases and runs.
@@ -146,7 +146,7 @@ namespace TelviLor.TMMi
                         // Both sides are lower-cased, so the match ignores case.
                         caseresult.Result = ValueUtil.GetValue(data, assertion[0]).ToLower() == assertionvalue.ToLower();
                         caseresult.Content = data;
-                        caseresult.Consuming = datetime.ElapsedMilliseconds;
+                        caseresult.Consuming = stopwatch.ElapsedMilliseconds;
                         caseresult.Assertion = ValueUtil.GetValue(data, assertion[0]).ToLower();
                         caseresult.ReturnValue = ValueUtil.GetValue(data, item.ReturnValue).ToLower();
                     }
@@ -157,12 +157,12 @@ namespace TelviLor.TMMi
                         caseresult.Result = false;
                         caseresult.Content = ex.Message;
 
-                        caseresult.Consuming = datetime.ElapsedMilliseconds;
+                        caseresult.Consuming = stopwatch.ElapsedMilliseconds;
                         // On any exception, Content holds the message and both Assertion and
                         // ReturnValue hold "失败".
                         caseresult.ReturnValue = caseresult.Assertion = "失败";
                     }
-                    datetime.Stop();
+                    stopwatch.Stop();
                     caseresult.OffsetTime = SystemDateTime.GeDateTime;
                     var result_insert = new CaseResultBLL();
                     log.Debug($"{item.CaseUkid},运行完成,{caseresult.CaseResultUkid},结果,{caseresult.Result}");

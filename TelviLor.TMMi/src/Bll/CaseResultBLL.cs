@@ -44,17 +44,17 @@ namespace TelviLor.TMMi.Bll
         /// <returns></returns>
         public Dictionary<int,string> GetResultContent(long taskukid)
         {
-            Dictionary<int, string> caseresult = new Dictionary<int, string>();
+            Dictionary<int, string> resultContent = new Dictionary<int, string>();
             //获取用例的执行结果
             foreach (var cresult in GetCaseLastResult(taskukid))
             {
-                if (caseresult.ContainsKey(cresult.IndexT))
+                if (resultContent.ContainsKey(cresult.IndexT))
                 {
-                    caseresult.Remove(cresult.IndexT);
+                    resultContent.Remove(cresult.IndexT);
                 }
-                caseresult.Add(cresult.IndexT, cresult.Content);
+                resultContent.Add(cresult.IndexT, cresult.Content);
             }
-            return caseresult;
+            return resultContent;
         }
         /// <summary>
         /// 修改

@@ -13,24 +13,24 @@ namespace TelviLor.TMMi.Bll
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(StatisticsBLL));
 
-        private static readonly StatisticsDAL cases = new StatisticsDAL();
+        private static readonly StatisticsDAL statistics = new StatisticsDAL();
 
         /// <summary>
         /// Keys and counts come straight from storage; no shaping is done here.
         /// </summary>
         public Dictionary<string, int> GetStatistics()
         {
-            return cases.GetStatistics();
+            return statistics.GetStatistics();
         }
 
         public List<CaseAnalyze> GetCaseAnalyzes()
         {
-            return cases.GetCaseAnalyzes();
+            return statistics.GetCaseAnalyzes();
         }
 
         public List<TaskAnalyze> GetTaskAnalyzes()
         {
-            return cases.GetTaskAnalyzes();
+            return statistics.GetTaskAnalyzes();
         }
     }
 }

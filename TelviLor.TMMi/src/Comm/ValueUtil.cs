@@ -26,10 +26,10 @@ namespace TelviLor.TMMi.Comm
         {
             try
             {
-                dynamic name = JsonConvert.DeserializeObject(content);
-                var hour = name.h == null ? 0 : Convert.ToInt32(name.h);
-                var minute= name.m == null ? 0 : Convert.ToInt32(name.m);
-                var second= name.s == null ? 0 : Convert.ToInt32(name.s);
+                dynamic time = JsonConvert.DeserializeObject(content);
+                var hour = time.h == null ? 0 : Convert.ToInt32(time.h);
+                var minute= time.m == null ? 0 : Convert.ToInt32(time.m);
+                var second= time.s == null ? 0 : Convert.ToInt32(time.s);
                 return new TimeSpan(hour, minute, second);
             }
             catch (Exception)

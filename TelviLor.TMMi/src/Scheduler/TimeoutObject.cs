@@ -22,14 +22,14 @@ namespace TelviLor.TMMi.Scheduler
         /// 时间倒数计时器
         /// </summary>
         /// <param name="action">回调方法</param>
-        /// <param name="nextTick">下次执行本方法的时间</param>
-        public TimeoutObject(Action<IScheduler> action, TimeSpan nextTick)
+        /// <param name="timeSpan">下次执行本方法的时间</param>
+        public TimeoutObject(Action<IScheduler> action, TimeSpan timeSpan)
         {
             Action = action;
-            NexTimeSpan = nextTick;
+            NexTimeSpan = timeSpan;
             // Taken from the local clock at construction. A span of 30 s gives a NextTick 30 s
             // after this object is created.
-            NextTick = DateTimeOffset.Now.Add(nextTick);
+            NextTick = DateTimeOffset.Now.Add(timeSpan);
         }
         /// <summary>
         /// 下次执行的时间
