@@ -28,13 +28,13 @@ namespace TelviLor.TMMi
         }
         public IDbConnection Connection()
         {
-            IDbConnection conn = new MySqlConnection(_connectionString);
+            var conn = new MySqlConnection(_connectionString);
             conntimes++;
             // After 50000 connections, the pool for this connection string is cleared and the
             // count starts again at zero.
             if (conntimes > 50000)
             {
-                MySqlConnection.ClearPool(conn as MySqlConnection);
+                MySqlConnection.ClearPool(conn);
                 conntimes = 0;
             }
             return conn;
@@ -47,17 +47,16 @@ namespace TelviLor.TMMi
             if (string.IsNullOrEmpty(_connectionString))
             {
                 ConfigurationBuilder builder = new ConfigurationBuilder();
-                var configuration = builder.SetBasePath(System.AppDomain.CurrentDomain.BaseDirectory)
+                _connectionString = builder.SetBasePath(System.AppDomain.CurrentDomain.BaseDirectory)
                                 .AddJsonFile("appsettings.json", true, true)
                                 .Build()["AppSettings:ConnectionString"];
-                _connectionString = configuration;
             }
             // The connection is returned unopened, and the caller opens and disposes it.
-            IDbConnection conn = new MySqlConnection(_connectionString);
+            var conn = new MySqlConnection(_connectionString);
             conntimes++;
             if (conntimes > 50000)
             {
-                MySqlConnection.ClearPool(conn as MySqlConnection);
+                MySqlConnection.ClearPool(conn);
                 conntimes = 0;
             }
             return conn;

@@ -164,11 +164,10 @@ namespace TelviLor.TMMi
                     }
                     stopwatch.Stop();
                     caseresult.OffsetTime = SystemDateTime.GeDateTime;
-                    var result_insert = new CaseResultBLL();
                     log.Debug($"{item.CaseUkid},运行完成,{caseresult.CaseResultUkid},结果,{caseresult.Result}");
                     // The insert sits outside the try, so exactly one row is written per case,
                     // pass or fail.
-                    result_insert.InsertCaseresult(caseresult);
+                    new CaseResultBLL().InsertCaseresult(caseresult);
                 }
             }
         }

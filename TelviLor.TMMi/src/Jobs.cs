@@ -25,8 +25,6 @@ namespace TelviLor.TMMi
         public void Insert()
         {
             UserBLL userbll = new UserBLL();
-            CasesBLL casesbll = new CasesBLL();
-            UserDAL userDAL = new UserDAL();
             // Counts Insert calls. The background task reads it when it runs, so the printed
             // values may differ from the value at the call.
             i++;
